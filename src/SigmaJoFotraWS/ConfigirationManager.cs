@@ -73,7 +73,7 @@ namespace SigmaJoFotraWS
         {
             try
             {
-                return ConfigurationManager.AppSettings[key];
+                return ConfigurationManager.AppSettings[key] ?? defaultVal;
             }
             catch (Exception)
             {
@@ -92,7 +92,7 @@ namespace SigmaJoFotraWS
         {
             try
             {
-                return Convert.ToInt32(ConfigurationManager.AppSettings[key]);
+                return Convert.ToInt32(ReadStringConfig(key, defaultVal.ToString()));
             }
             catch (Exception)
             {
@@ -102,13 +102,11 @@ namespace SigmaJoFotraWS
 
         static ConfigirationManager()
         {
-            // A missing key gives Convert.ToInt32(null) = 0, not the default; only non-numeric
-            // text falls back to 5000 ms.
+            // A missing key or non-numeric text falls back to 5000 ms.
             StartTimeInterval = ReadIntConfig(StartTimeIntervalString, 5000);
 
             MessagePath = ReadStringConfig(messagePathString, string.Empty);
-            // A missing key returns null, which is not string.Empty, so this check passes and the
-            // failure shows up later when the path is trimmed.
+            // A missing key returns the default string.Empty, so it fails the start as an empty value does.
             if (MessagePath == string.Empty)
             {
 
