@@ -20,8 +20,10 @@ namespace SigmaJoFotraWS
             timer = new System.Timers.Timer();
 
             timer.Elapsed += new System.Timers.ElapsedEventHandler(Orchestrator.StartOrchestration);
-            // Interval is in milliseconds; 0 from a malformed entry makes the Timer setter throw,
-            // so that entry is never scheduled.
+            // Interval is in milliseconds; a malformed entry gives 0, which the Timer setter refuses,
+            // so that entry is not scheduled and the entries after it still are.
+            if (Orchestrator.Interval <= 0)
+                return;
             timer.Interval = Orchestrator.Interval;
             timer.AutoReset = true;
             timer.Start();

@@ -38,6 +38,7 @@ namespace SigmaJoFotraWS.Tests
             StartService(
                 "<add key='StartTimeInterval' value='500' />" +
                 "<add key='MessagesPath' value='" + Path.Combine(folder, "messages") + "' />" +
+                "<add key='Orchestration_Broken' value='broken' />" +
                 "<add key='Orchestration_Post' value='message.xml@1@" + url + "' />" +
                 "<add key='Orchestration_Missing' value='missing.xml@1@" + url + "' />");
             IAsyncResult received = listener.BeginGetContext(null, null);
